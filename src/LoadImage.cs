@@ -6,6 +6,8 @@ using UnityEngine.Networking;
 public class LoadImage : MonoBehaviour
 {
 
+    // The cross-promotion ad server, host and optional port.
+    public string adServerAddress = "203.0.113.10";
     string WebUrl;
     Texture2D tex;
     WWW Link;
@@ -26,7 +28,7 @@ public class LoadImage : MonoBehaviour
     {
         if (Application.internetReachability != NetworkReachability.NotReachable)
         {
-            WebUrl = "http://203.0.113.10/unity-ads/api/getAdImg?id=1";
+            WebUrl = "http://" + adServerAddress + "/unity-ads/api/getAdImg?id=1";
             // LoadImageIntoTexture replaces the 4x4 size with the downloaded image's own size.
             tex = new Texture2D(4, 4, TextureFormat.DXT1, false);
             Link = new WWW(WebUrl);
@@ -45,7 +47,7 @@ public class LoadImage : MonoBehaviour
 
         if (Application.internetReachability != NetworkReachability.NotReachable)
         {
-            UnityWebRequest www = UnityWebRequest.Get("http://203.0.113.10/unity-ads/api/getAdPs?id=1");
+            UnityWebRequest www = UnityWebRequest.Get("http://" + adServerAddress + "/unity-ads/api/getAdPs?id=1");
             yield return www.SendWebRequest();
 
             // On a network or HTTP error, GameManager.Instance.link is not changed.
@@ -73,7 +75,7 @@ public class LoadImage : MonoBehaviour
 
         if (Application.internetReachability != NetworkReachability.NotReachable)
         {
-            UnityWebRequest www = UnityWebRequest.Get("http://203.0.113.10/unity-ads/api/getAdStatus?id=1");
+            UnityWebRequest www = UnityWebRequest.Get("http://" + adServerAddress + "/unity-ads/api/getAdStatus?id=1");
             // The status is kept as the raw response string. No conversion to bool happens here.
             yield return www.SendWebRequest();
 

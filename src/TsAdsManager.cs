@@ -21,6 +21,8 @@ public class TsAdsManager : MonoBehaviour
 	[Space(20)]
 	public string GooglePackage = string.Empty;
 	private static string GooglePackageLoc = null;
+	public AccountName PublisherAccount;
+	private static AccountName PublisherAccountLoc;
 	[Header("Apple Ad Id's")]
 	public string APUnityID = string.Empty;
 
@@ -42,6 +44,7 @@ public class TsAdsManager : MonoBehaviour
 
 				AndroidUnityIDLoc = PSUnityID;
 				GooglePackageLoc = GooglePackage;
+				PublisherAccountLoc = PublisherAccount;
 			    ShowBannerFirstTime();
 				InitializeUnityAds ();
 			
@@ -131,7 +134,7 @@ public class TsAdsManager : MonoBehaviour
 	}
 	public static void LoadMoreFun()
 	{
-		
+		Application.OpenURL ("market://search?q=pub:" + PublisherAccountLoc);
 	}
 		#endregion
 
