@@ -39,7 +39,7 @@ namespace UnityEngine
             activeScene = new Scene(sceneName, 0);
             SceneManager.loaded.Add(activeScene);
             frame = 0;
-            Time.time = Time.unscaledTime = Time.deltaTime = Time.unscaledDeltaTime = 0;
+            Time.time = Time.unscaledTime = Time.deltaTime = 0;
             Time.timeScale = 1;
             Input.held.Clear(); Input.wasHeld.Clear(); Input.mousePosition = Vector3.zero;
             PlayerPrefs.ints.Clear();
@@ -57,7 +57,6 @@ namespace UnityEngine
             for (int n = 0; n < count; n++)
             {
                 frame++;
-                Time.unscaledDeltaTime = Step;
                 Time.deltaTime = Step * Time.timeScale;
                 Time.unscaledTime += Step;
                 Time.time += Time.deltaTime;
@@ -131,10 +130,8 @@ namespace UnityEngine
 
     public static class Time
     {
-        public static float time { get; internal set; }
+        internal static float time, unscaledTime;
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
-        internal static float unscaledTime;
         public static float timeScale = 1;
     }
 

@@ -151,6 +151,5 @@ namespace UnityEngine
         static System.Random source = new System.Random(0);
         public static void InitState(int seed) { source = new System.Random(seed); }
         public static int Range(int min, int max) { return max <= min ? min : source.Next(min, max); }
-        public static float Range(float min, float max) { return min + (float)source.NextDouble() * (max - min); }
     }
 }
