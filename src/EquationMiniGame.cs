@@ -256,6 +256,7 @@ public class EquationMiniGame : MonoBehaviour
         {
             return getARandomAnswer(arrayOfGeneratedNumbers);
         }
+        arrayOfGeneratedNumbers.Add(i);
         return i;
     }
 

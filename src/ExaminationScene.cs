@@ -57,7 +57,7 @@ public class ExaminationScene : MonoBehaviour
     {
         myCamera = Camera.main;
         createNewValues();
-        if (arrayOfCharacterNumberUsed.Count != 0)
+        if (arrayOfCharacterNumberUsed.Count > 1)
         {
             arrayOfChatMessages.RemoveAt(0);
             arrayOfPreAudios.RemoveAt(0);
@@ -178,6 +178,7 @@ public class ExaminationScene : MonoBehaviour
             {
                 item.sortingOrder -= 100;
             }
+            selectedItem.GetComponentInChildren<Canvas>().sortingOrder -= 100;
             selectedItem.transform.position = previousPosition;
             selectedItem = null;
             stop = false;
