@@ -45,6 +45,7 @@ namespace UnityEngine
             PlayerPrefs.ints.Clear();
             Application.reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             AdResult = ShowResult.Finished;
+            Random.InitState(0);
             DG.Tweening.DOTween.tweens.Clear();
             Advertisement.Reset();
             EasyMobile.Advertising.Reset();
