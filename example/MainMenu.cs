@@ -48,7 +48,7 @@ public static class MainMenu
         exit.buttonAudioSource = sound.effectSource;
         exit.playOfMainPage = new GameObject("Play");
 
-        for (int i = 0; i < 600 && GameManager.Instance.boolyesno == null | GameManager.Instance.link == null | GameManager.Instance.texture == null; i++)
+        for (int i = 0; i < 600 && (GameManager.Instance.boolyesno == null || GameManager.Instance.link == null || GameManager.Instance.texture == null); i++)
         {
             Host.Frames(1);
             Thread.Sleep(5);

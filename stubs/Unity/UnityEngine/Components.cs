@@ -21,7 +21,7 @@ namespace UnityEngine
         // pivot is a fraction of the rect; a sprite has 100 pixels a unit.
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { rect = rect, pivot = pivot, name = texture.name };
+            return new Sprite { rect = rect, pivot = pivot };
         }
     }
 

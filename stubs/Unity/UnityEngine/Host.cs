@@ -12,7 +12,7 @@ namespace UnityEngine
 {
     public static class Host
     {
-        public const float Step = 1f / 60;
+        const float Step = 1f / 60;
         public static readonly List<string> Log = new List<string>();
         // The result of the next Unity Ads video.
         public static ShowResult AdResult = ShowResult.Finished;

@@ -106,7 +106,6 @@ namespace UnityEngine
         }
 
         public static bool operator !=(Color p, Color q) { return !(p == q); }
-        public override string ToString() { return $"RGBA({r:F3}, {g:F3}, {b:F3}, {a:F3})"; }
     }
 
     public struct Rect
