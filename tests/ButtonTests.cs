@@ -8,7 +8,7 @@ public class ButtonTests : SceneTest
 {
     ScreenFader fader;
 
-    public ButtonTests()
+    public ButtonTests() : base("Main", "SchoolSelection", "DressUp", "LabCleaning", "Examination")
     {
         TsAdsManager.FirstTimeFlag = false;
         Add<TsAdsManager>(Go("TsAdsManager")).PSUnityID = "1234567";
@@ -55,6 +55,9 @@ public class ButtonTests : SceneTest
         Seconds(0.25f);
         Assert.Equal(0.5f, fader.fadeImage.color.a, 1);
         Seconds(0.3f);
+        Assert.Equal("Examination", SceneManager.GetActiveScene().name);
+        SceneManager.LoadScene(SceneManager.GetActiveScene().name);
+        Host.Frames(1);
         Assert.Equal(4, SceneManager.GetActiveScene().buildIndex);
     }
 
@@ -89,6 +92,7 @@ public class ButtonTests : SceneTest
         Assert.True(!video.VideoAdPopUp.activeSelf && video.arrayOfButtonsToHide[0].activeSelf);
         Assert.True(button.interactable && video == null && GameObject.Find("VideoIcon") == null);
         button.onClick.Invoke();
+        Assert.False(video.VideoAdPopUp.activeSelf);
         Seconds(0.6f);
         Assert.Equal("LabCleaning", SceneManager.GetActiveScene().name);
 

@@ -30,13 +30,16 @@ namespace UnityEngine
         public static NetworkReachability Internet { set { Application.reachability = value; } }
 
         // Destroys every object and puts time, input, scenes, prefs, tweens, ads and the log back
-        // to a fresh start, with an empty first scene of the given name open.
-        public static void Reset(string sceneName = "Main")
+        // to a fresh start. The scene names are the build's, in build order; the first of them
+        // opens, empty.
+        public static void Reset(params string[] buildScenes)
         {
+            if (buildScenes.Length == 0) buildScenes = new[] { "Main" };
             foreach (GameObject o in objects.ToArray()) o.DestroyNow();
             destroyQueue.Clear(); routines.Clear(); invokes.Clear(); Log.Clear();
             SceneManager.Reset();
-            activeScene = new Scene(sceneName, 0);
+            SceneManager.build = buildScenes;
+            activeScene = new Scene(buildScenes[0], 0);
             SceneManager.loaded.Add(activeScene);
             frame = 0;
             Time.time = Time.unscaledTime = Time.deltaTime = 0;

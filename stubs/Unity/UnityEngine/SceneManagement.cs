@@ -18,6 +18,8 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         internal static readonly List<Scene> loaded = new List<Scene>();
+        // The build's scene names, in build order.
+        internal static string[] build = new string[0];
         static readonly List<(Scene scene, LoadSceneMode mode, AsyncOperation op)> pending = new List<(Scene, LoadSceneMode, AsyncOperation)>();
 
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
@@ -26,11 +28,11 @@ namespace UnityEngine.SceneManagement
 
         public static void LoadScene(string sceneName) { LoadSceneAsync(sceneName); }
 
-        public static void LoadScene(int sceneBuildIndex) { Queue(new Scene(null, sceneBuildIndex), LoadSceneMode.Single); }
+        public static void LoadScene(int sceneBuildIndex) { Queue(new Scene(sceneBuildIndex < build.Length ? build[sceneBuildIndex] : null, sceneBuildIndex), LoadSceneMode.Single); }
 
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
         {
-            return Queue(new Scene(sceneName, -1), mode);
+            return Queue(new Scene(sceneName, Array.IndexOf(build, sceneName)), mode);
         }
 
         static AsyncOperation Queue(Scene scene, LoadSceneMode mode)

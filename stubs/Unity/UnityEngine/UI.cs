@@ -12,7 +12,8 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) { listeners.Add(call); }
-        public void Invoke() { foreach (UnityAction call in listeners.ToArray()) call(); }
+        // As in Unity, a listener whose target is a destroyed object is skipped.
+        public void Invoke() { foreach (UnityAction call in listeners.ToArray()) if (!(call.Target is Object o) || o != null) call(); }
     }
 }
 
