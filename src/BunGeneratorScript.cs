@@ -199,8 +199,8 @@ public class BunGeneratorScript : MonoBehaviour
                         // Only the first three children are treated as slots, so every plate needs
                         // at least three.
                         int arrayLenght = 3;
-                        // If no free slot lies within 100 units, indexOfUsedPoly stays 0 and the
-                        // item goes into slot 0.
+                        // If no free slot lies within 100 units, the item is dropped as outside
+                        // every plate.
                         float smallestDistanceToUse = 100;
                         int indexOfUsedPoly = 0;
                         //get the distance to thepolyboxes that are inside the polygon aka 3
@@ -212,6 +212,11 @@ public class BunGeneratorScript : MonoBehaviour
                                 indexOfUsedPoly = i;
                             }
 
+                        }
+                        if (smallestDistanceToUse == 100)
+                        {
+                            check = false;
+                            break;
                         }
 
                         // Parenting fills the slot. Later drops read this in the same-tag and
@@ -243,8 +248,8 @@ public class BunGeneratorScript : MonoBehaviour
             //if you didnt succeed in placing the object
             if (check == false)
             {
-                // The item was dropped outside every plate. In the tutorial, hint 2 returns while
-                // the sandwich step is still pending.
+                // The item was dropped outside every plate, or on a full one. In the tutorial, hint 2
+                // returns while the sandwich step is still pending.
                 Destroy(selectedItem);
 
                 if (MainScript.isRunningForTheFirstTime)

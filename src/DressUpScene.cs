@@ -107,6 +107,11 @@ public class DressUpScene : MonoBehaviour
                     selectedItem = null;
                     stop = false;
                     obj.transform.position = previousPosition;
+                    var ofSprites = obj.GetComponentsInChildren<SpriteRenderer>();
+                    foreach (var item in ofSprites)
+                    {
+                        item.sortingOrder = item.sortingOrder - 100;
+                    }
                     obj.SetActive(false);
                     indicator.SetActive(false);
                     indicator.transform.DOPause();
@@ -177,7 +182,7 @@ public class DressUpScene : MonoBehaviour
             isDressChanged = false;
             selectedItem.transform.DORestart(true);
             indicator.SetActive(false);
-            indicator.transform.DOPause();
+            indicator.transform.DOKill();
             var ofSprites = selectedItem.GetComponentsInChildren<SpriteRenderer>();
             foreach (var item in ofSprites)
             {

@@ -224,6 +224,14 @@ public class EquationMiniGame : MonoBehaviour
     {
         yield return new WaitForSeconds(0.01f);
         int endAnswer = fo + lo;
+        if (z == 0)
+        {
+            endAnswer1 = endAnswer;
+        }
+        else
+        {
+            endAnswer2 = endAnswer;
+        }
         int ranNum = Random.Range(0, arrayOfAnswerBoxes.Count);
         Text randomPlace = arrayOfAnswerBoxes[ranNum];
         randomPlace.text = endAnswer + "";
@@ -237,15 +245,6 @@ public class EquationMiniGame : MonoBehaviour
                 arrayOfAnswerBoxes[i].text = getARandomAnswer(arrayOfGeneratedNumbers) + "";
                 yield return new WaitForSeconds(0.25f);
             }
-        }
-
-        if (z == 0)
-        {
-            endAnswer1 = endAnswer;
-        }
-        else
-        {
-            endAnswer2 = endAnswer;
         }
     }
 

@@ -125,7 +125,8 @@ public class ExaminationScene : MonoBehaviour
             {
                 GameObject pp = selectedItem;
                 selectedItem = null;
-                stop = false;
+                stop = true;
+                endAnswer = -1;
 
                 SoundManager.instance.PlayEffect(SoundManager.instance.arrayOfCheerUps[Random.Range(0, SoundManager.instance.arrayOfCheerUps.Length)]);
 
@@ -141,7 +142,7 @@ public class ExaminationScene : MonoBehaviour
                 SoundManager.instance.PlayEffect(SoundManager.instance.hitPSEffect);
                 hitPS.transform.position = pp.transform.position;
                 hitPS.Play();
-                stop = false;
+                stop = true;
 
                 if (arrayOfCharacterNumberUsed.Count == arrayOfCharacters.Length)
                 {

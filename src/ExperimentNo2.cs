@@ -374,7 +374,7 @@ public class ExperimentNo2 : MonoBehaviour
             selectedItem.transform.DORestart();
 
             indicator.SetActive(false);
-            indicator.transform.DOPause();
+            indicator.transform.DOKill();
 
             if (!isSortingOrderToDown)
             {

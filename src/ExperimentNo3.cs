@@ -286,7 +286,7 @@ public class ExperimentNo3 : MonoBehaviour
 
 			selectedItem.transform.DORestart(true);
 			indicator.SetActive(false);
-			indicator.transform.DOPause();
+			indicator.transform.DOKill();
 
 			SpriteRenderer[] spriteChildren = selectedItem.GetComponentsInChildren<SpriteRenderer>();
 			foreach (SpriteRenderer child in spriteChildren)

@@ -109,6 +109,7 @@ public class LabCleaningScene : MonoBehaviour
                         indicator.transform.rotation = Quaternion.Euler(new Vector3(0, 0, 130));
 
                         indicator.transform.DOMove(new Vector3(3.47f, -1.16f, 0), .5f).SetLoops(-1);
+                        break;
                     }
                 }
             }
@@ -544,7 +545,7 @@ public class LabCleaningScene : MonoBehaviour
             selectedItem.transform.DORestart();
 
             indicator.SetActive(false);
-            indicator.transform.DOPause();
+            indicator.transform.DOKill();
 
             SpriteRenderer[] arrayOfSprites = selectedItem.GetComponentsInChildren<SpriteRenderer>();
 

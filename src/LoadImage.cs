@@ -33,10 +33,16 @@ public class LoadImage : MonoBehaviour
             tex = new Texture2D(4, 4, TextureFormat.DXT1, false);
             Link = new WWW(WebUrl);
             yield return Link;
-            Link.LoadImageIntoTexture(tex);
 
-            /// to be used in displaying it in the hand
-            GameManager.Instance.texture = tex;
+            // On a network or HTTP error, GameManager.Instance.texture is not changed.
+            if (string.IsNullOrEmpty(Link.error))
+            {
+                Link.LoadImageIntoTexture(tex);
+
+                /// to be used in displaying it in the hand
+                GameManager.Instance.texture = tex;
+            }
+            Link.Dispose();
         }
     }
 
@@ -65,6 +71,7 @@ public class LoadImage : MonoBehaviour
                 // Or retrieve results as binary data
                 byte[] results = www.downloadHandler.data;
             }
+            www.Dispose();
         }
     }
 
@@ -94,6 +101,7 @@ public class LoadImage : MonoBehaviour
                 // Or retrieve results as binary data
                 byte[] results = www.downloadHandler.data;
             }
+            www.Dispose();
         }
     }
 }

@@ -377,7 +377,7 @@ public class PlayGroundMiniGames : MonoBehaviour
                             tempObj.transform.DOLocalMove(new Vector3(-3.882f, -0.528f, 0), 1).OnComplete(() => 
                             {
                                 SoundManager.instance.PlayEffect(mudPuttingSound);
-                                int sortOrder = tempObj.GetComponent<SpriteRenderer>().sortingOrder;
+                                int sortOrder = tempObj.GetComponent<SpriteRenderer>().sortingOrder - 100;
                                 tempObj.GetComponent<SpriteRenderer>().sortingOrder = 5;
                                 tempObj.transform.GetChild(0).GetChild(0).GetComponent<SpriteRenderer>().sortingOrder = 6;
                                 tempObj.transform.DORotate(new Vector3(0, 0, 30), 1);
@@ -438,6 +438,7 @@ public class PlayGroundMiniGames : MonoBehaviour
                             mudPS.Stop();
                         });
                         int childCount = digPlace.transform.childCount;
+                        bool isLeveled = false;
                         for (int i = 0; i < childCount; i++)
                         {
                             if(digPlace.transform.GetChild(i).name[0] == 'S')
@@ -448,6 +449,8 @@ public class PlayGroundMiniGames : MonoBehaviour
                             {
                                 digPlace.transform.GetChild(i).GetComponent<SpriteRenderer>().DOColor(new Color(1, 1, 1, 1), 2).OnComplete(() => 
                                 {
+                                    if (isLeveled) return;
+                                    isLeveled = true;
                                     SpriteRenderer[] list = tempObj.GetComponentsInChildren<SpriteRenderer>();
                                     foreach (var child in list)
                                         child.sortingOrder -= 100;
@@ -506,14 +509,14 @@ public class PlayGroundMiniGames : MonoBehaviour
     {
         if (selectedItem != null)
         {
-            if (selectedItem.name == TrowelTool.name)
+            if (selectedItem.name == TrowelTool.name && !DOTween.IsTweening(selectedItem.transform))
             {
                 selectedItem.transform.DOScale(0.9f, 0.5f).SetLoops(-1);
             }
             SoundManager.instance.StopLoop();
             selectedItem.transform.DORestart();
             indicator.SetActive(false);
-            indicator.transform.DOPause();
+            indicator.transform.DOKill();
             SpriteRenderer[] list = selectedItem.GetComponentsInChildren<SpriteRenderer>();
             foreach (var child in list)
                 child.sortingOrder -= 100;

@@ -163,7 +163,7 @@ public class ClassroomTests : SceneTest
         Assert.True(Logged("AudioSource Effects: one shot come" + next.selectedCharacterNumber));
     }
 
-    // The last pupil: a wrong answer goes back with its orders lowered again; the right one shows next.
+    // The last pupil: a wrong answer goes back with its orders lowered again; the right one shows next, once.
     [Fact]
     public void ExaminationWrongAnswerGoesBackAndTheLastPupilShowsNext()
     {
@@ -179,9 +179,15 @@ public class ClassroomTests : SceneTest
         Assert.Equal(0, wrong.GetComponent<SpriteRenderer>().sortingOrder);
         Assert.Equal(0, wrong.GetComponentInChildren<Canvas>().sortingOrder);
         Assert.False(exam.nextButton.activeSelf || exam.refreshButton.activeSelf);
-        DragOnBlank(exam, Answer(exam, true));
+        GameObject right = Answer(exam, true);
+        DragOnBlank(exam, right);
         Assert.True(exam.nextButton.activeSelf && !exam.refreshButton.activeSelf);
         Assert.Empty(Used());
+        // Dropped again, during the closing lines or after them, it counts no more.
+        DragOnBlank(exam, right);
+        Seconds(2);
+        DragOnBlank(exam, right);
+        Assert.False(exam.refreshButton.activeSelf);
     }
 
     // Two characters on the main page at x = -3 and 0; each page has three parts on its left page

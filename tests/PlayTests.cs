@@ -98,10 +98,10 @@ public class PlayTests : SceneTest
         Go("Tip", 9.4f, 0.93f, 0, 0, p.TrowelTool);
         for (int i = 0; i < 2; i++)
         {
-            Off(Go("Soil" + i, -2, -1.5f, 1, 0.5f, dig));
-            p.arrayOfMuds.Add(Go("Soil" + i, 8 + 2 * i, 0.3f, 0.4f, 0.3f, cart).GetComponent<SpriteRenderer>());
+            Off(Go("Mud" + i, -2, -1.5f, 1, 0.5f, dig));
+            p.arrayOfMuds.Add(Go("Mud" + i, 8 + 2 * i, 0.3f, 0.4f, 0.3f, cart).GetComponent<SpriteRenderer>());
         }
-        Go("Level", -2, -1.5f, 2, 1, dig).GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, 0);
+        Go("Shade", -2, -1.5f, 2, 1, dig);
         p.glassObject = Go("Grass", 12, -2, 1, 0.5f);
         GameObject net = Go("Net", -12.3f, 1, 1, 1), popup = Go("Popup", -9.6f, 0);
         p.netArea = Add<BoxCollider2D>(net);
@@ -139,8 +139,9 @@ public class PlayTests : SceneTest
         DragTo(p.TrowelTool, hole);
         Assert.True(Logged("AudioSource Loop: plays level (loop)") && p.mudPS.isPlaying);
         Seconds(5);
-        Assert.True(p.digPlace.transform.Find("Level").GetComponent<SpriteRenderer>().color == Color.white && !p.mudPS.isPlaying);
+        Assert.True(p.digPlace.transform.Find("Shade").GetComponent<SpriteRenderer>().color.a == 0 && !p.mudPS.isPlaying);
         Assert.Equal(10, p.cartObject.position.x, 3);
+        Assert.Equal(0, Order(p.TrowelTool));
         DragTo(p.glassObject, hole);
         Seconds(4.6f);
         Assert.True(p.part1 && !p.digPlace.gameObject.activeSelf);

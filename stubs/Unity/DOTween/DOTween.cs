@@ -74,6 +74,12 @@ namespace DG.Tweening
             }
         }
 
+        // Whether the target has tweens, playing or paused.
+        public static bool IsTweening(object targetOrId)
+        {
+            return tweens.Exists(t => (object)t.target == targetOrId);
+        }
+
         internal static Tweener To(UnityEngine.Object target, float duration, Func<Action<float>> begin)
         {
             Tweener t = new Tweener { target = target, duration = duration, begin = begin };
@@ -186,6 +192,12 @@ namespace DG.Tweening
             List<Tween> of = DOTween.tweens.FindAll(t => t.target == target);
             of.ForEach(t => t.paused = true);
             return of.Count;
+        }
+
+        // Removes the tweens of this target where they stand.
+        public static int DOKill(this Component target)
+        {
+            return DOTween.tweens.RemoveAll(t => t.target == target);
         }
 
         // Rewinds the tweens of this target to their start and plays them again.

@@ -47,7 +47,7 @@ namespace UnityEngine.Networking
         public override bool isDone { get { return task.IsCompleted; } }
     }
 
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         string url;
         Task<Download> task;
@@ -64,18 +64,26 @@ namespace UnityEngine.Networking
         public bool isHttpError { get { return task.Result.httpError; } }
         public string error { get { return task.Result.error; } }
         public DownloadHandler downloadHandler { get { return new DownloadHandler { data = task.Result.data }; } }
+
+        // Lets go of the download; the request is not read after this.
+        public void Dispose() { task = null; }
     }
 }
 
 namespace UnityEngine
 {
-    public class WWW : YieldInstruction
+    public class WWW : YieldInstruction, IDisposable
     {
-        readonly System.Threading.Tasks.Task<Networking.Download> task;
+        System.Threading.Tasks.Task<Networking.Download> task;
 
         public WWW(string url) { task = Networking.Download.Get(url); }
 
         internal override bool isReady { get { return task.IsCompleted; } }
+
+        public string error { get { return task.Result.error; } }
+
+        // Lets go of the download; the object is not read after this.
+        public void Dispose() { task = null; }
 
         // Gives the texture the size of the downloaded PNG image; other data leaves it as it was.
         public void LoadImageIntoTexture(Texture2D texture)
