@@ -58,8 +58,7 @@ public class TsAdsManager : MonoBehaviour
 
 	public void InitializeUnityAds()
 	{
-		string gameId = null;
-		gameId = AndroidUnityIDLoc;
+		string gameId = AndroidUnityIDLoc;
 
 		if (Advertisement.isSupported)
 		{
@@ -70,9 +69,6 @@ public class TsAdsManager : MonoBehaviour
 
 	public static void ShowUnityAd()
 	{
-		string gameId = null;
-		gameId = AndroidUnityIDLoc;
-		
 		if (Advertisement.IsReady ("video"))
 		{
 			Advertisement.Show ("video");
