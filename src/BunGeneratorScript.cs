@@ -198,13 +198,13 @@ public class BunGeneratorScript : MonoBehaviour
 
                         // Only the first three children are treated as slots, so every plate needs
                         // at least three.
-                        int arrayLenght = 3;
+                        int numberOfSlots = 3;
                         // If no free slot lies within 100 units, the item is dropped as outside
                         // every plate.
                         float smallestDistanceToUse = 100;
                         int indexOfUsedPoly = 0;
                         //get the distance to thepolyboxes that are inside the polygon aka 3
-                        for (int i = 0; i < arrayLenght; i++)
+                        for (int i = 0; i < numberOfSlots; i++)
                         {
                             if (tempPoly.transform.GetChild(i).childCount == 0 && Vector3.Distance(selectedItem.transform.position, tempPoly.transform.GetChild(i).position) < smallestDistanceToUse)
                             {

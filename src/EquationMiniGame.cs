@@ -213,18 +213,18 @@ public class EquationMiniGame : MonoBehaviour
         yield return new WaitForSeconds(0.1f);
         for (int i = 0; i < arrayOfEquationBoxes.Length; i++)
         {
-            int f = Random.Range(0, 10);
-            int l = Random.Range(0, 10);
-            arrayOfEquationBoxes[i].text = f.ToString() + " + " + l.ToString() + " =";
-            StartCoroutine(createReleventResults(f, l, i, i == 0 ? arrayOfAnswerBoxes1 : arrayOfAnswerBoxes2));
+            int firstOperand = Random.Range(0, 10);
+            int secondOperand = Random.Range(0, 10);
+            arrayOfEquationBoxes[i].text = firstOperand.ToString() + " + " + secondOperand.ToString() + " =";
+            StartCoroutine(createReleventResults(firstOperand, secondOperand, i, i == 0 ? arrayOfAnswerBoxes1 : arrayOfAnswerBoxes2));
         }
     }
 
-    IEnumerator createReleventResults(int fo, int lo, int z, List<Text> arrayOfAnswerBoxes)
+    IEnumerator createReleventResults(int firstOperand, int secondOperand, int equationNumber, List<Text> arrayOfAnswerBoxes)
     {
         yield return new WaitForSeconds(0.01f);
-        int endAnswer = fo + lo;
-        if (z == 0)
+        int endAnswer = firstOperand + secondOperand;
+        if (equationNumber == 0)
         {
             endAnswer1 = endAnswer;
         }

@@ -91,21 +91,21 @@ public class ExaminationScene : MonoBehaviour
         {
             for (int i = 0; i < arrayOfAnswers.Length; ++i)
             {
-                GameObject gm = arrayOfAnswers[i];
-                if (gm.GetComponent<BoxCollider2D>().bounds.Contains(location))
+                GameObject temp = arrayOfAnswers[i];
+                if (temp.GetComponent<BoxCollider2D>().bounds.Contains(location))
                 {
                     SoundManager.instance.PlayEffect(SoundManager.instance.buttonClick);
-                    selectedItem = gm;
+                    selectedItem = temp;
                     previousPosition = selectedItem.transform.position;
                     stop = true;
                     selectedItem.transform.DOPause();
-                    var x = selectedItem.GetComponentsInChildren<SpriteRenderer>();
-                    foreach (var item in x)
+                    var ofSprites = selectedItem.GetComponentsInChildren<SpriteRenderer>();
+                    foreach (var item in ofSprites)
                     {
                         item.sortingOrder += 100;
                     }
-                    Canvas c = selectedItem.GetComponentInChildren<Canvas>();
-                    c.sortingOrder += 100;
+                    Canvas canvas = selectedItem.GetComponentInChildren<Canvas>();
+                    canvas.sortingOrder += 100;
 
                     offset = selectedItem.transform.position - myCamera.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, 0f));
                     break;
@@ -123,24 +123,24 @@ public class ExaminationScene : MonoBehaviour
             selectedItem.transform.position = movePosition;
             if (destinationBox.bounds.Contains(selectedItem.transform.position) && endAnswer == int.Parse(selectedItem.transform.GetChild(0).GetChild(0).GetComponent<Text>().text))
             {
-                GameObject pp = selectedItem;
+                GameObject obj = selectedItem;
                 selectedItem = null;
                 stop = true;
                 endAnswer = -1;
 
                 SoundManager.instance.PlayEffect(SoundManager.instance.arrayOfCheerUps[Random.Range(0, SoundManager.instance.arrayOfCheerUps.Length)]);
 
-                var x = pp.GetComponentsInChildren<SpriteRenderer>();
-                foreach (var item in x)
+                var ofSprites = obj.GetComponentsInChildren<SpriteRenderer>();
+                foreach (var item in ofSprites)
                 {
                     item.sortingOrder -= 100;
                 }
-                Canvas c = pp.GetComponentInChildren<Canvas>();
-                c.sortingOrder -= 100;
+                Canvas canvas = obj.GetComponentInChildren<Canvas>();
+                canvas.sortingOrder -= 100;
 
-                pp.transform.position = new Vector3(0.5f, destinationBox.transform.position.y, 0f);
+                obj.transform.position = new Vector3(0.5f, destinationBox.transform.position.y, 0f);
                 SoundManager.instance.PlayEffect(SoundManager.instance.hitPSEffect);
-                hitPS.transform.position = pp.transform.position;
+                hitPS.transform.position = obj.transform.position;
                 hitPS.Play();
                 stop = true;
 
@@ -174,8 +174,8 @@ public class ExaminationScene : MonoBehaviour
         {
             SoundManager.instance.StopLoop();
             selectedItem.transform.DORestart(true);
-            var x = selectedItem.GetComponentsInChildren<SpriteRenderer>();
-            foreach (var item in x)
+            var ofSprites = selectedItem.GetComponentsInChildren<SpriteRenderer>();
+            foreach (var item in ofSprites)
             {
                 item.sortingOrder -= 100;
             }
@@ -220,10 +220,10 @@ public class ExaminationScene : MonoBehaviour
         return returnValue;
     }
 
-    IEnumerator createReleventResults(int fo, int lo)
+    IEnumerator createReleventResults(int firstOperand, int secondOperand)
     {
         yield return new WaitForSeconds(0.01f);
-        endAnswer = fo + lo;
+        endAnswer = firstOperand + secondOperand;
         arrayOfOptions.Add(endAnswer);
         int ranNum = Random.Range(0, arrayOfAnswers.Length);
         Text randomPlace = arrayOfAnswers[ranNum].GetComponentInChildren<Text>();

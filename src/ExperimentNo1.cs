@@ -103,8 +103,8 @@ public class ExperimentNo1 : MonoBehaviour
                         previousPosition = selectedItem.transform.position;
                         stop = true;
                         selectedItem.transform.DOPause();
-                        var x = selectedItem.GetComponentsInChildren<SpriteRenderer>();
-                        foreach (var item in x)
+                        var spriteChildren = selectedItem.GetComponentsInChildren<SpriteRenderer>();
+                        foreach (var item in spriteChildren)
                         {
                             item.sortingOrder += 100;
                         }
@@ -122,8 +122,8 @@ public class ExperimentNo1 : MonoBehaviour
                     previousPosition = selectedItem.transform.position;
                     stop = true;
                     selectedItem.transform.DOPause();
-                    var x = selectedItem.GetComponentsInChildren<SpriteRenderer>();
-                    foreach (var item in x)
+                    var spriteChildren = selectedItem.GetComponentsInChildren<SpriteRenderer>();
+                    foreach (var item in spriteChildren)
                     {
                         item.sortingOrder += 100;
                     }
@@ -144,8 +144,8 @@ public class ExperimentNo1 : MonoBehaviour
                     previousPosition = selectedItem.transform.position;
                     stop = true;
                     selectedItem.transform.DOPause();
-                    var x = selectedItem.GetComponentsInChildren<SpriteRenderer>();
-                    foreach (var item in x)
+                    var spriteChildren = selectedItem.GetComponentsInChildren<SpriteRenderer>();
+                    foreach (var item in spriteChildren)
                     {
                         item.sortingOrder += 100;
                     }
@@ -170,8 +170,8 @@ public class ExperimentNo1 : MonoBehaviour
                     GameObject temp = selectedItem;
                     selectedItem = null;
                     stop = false;
-                    var y = arrayOfItemsPlacesForItems[selectedItemNumber].GetComponentsInChildren<SpriteRenderer>();
-                    foreach (var item in y)
+                    var children = arrayOfItemsPlacesForItems[selectedItemNumber].GetComponentsInChildren<SpriteRenderer>();
+                    foreach (var item in children)
                     {
                         item.color = new Color(1f, 1f, 1f, 1f);
                         if (item.name == "baseWhite")
@@ -291,8 +291,8 @@ public class ExperimentNo1 : MonoBehaviour
             indicator.SetActive(false);
             indicator.transform.DOPause();
 
-            var x = selectedItem.GetComponentsInChildren<SpriteRenderer>();
-            foreach (var item in x)
+            var spriteChildren = selectedItem.GetComponentsInChildren<SpriteRenderer>();
+            foreach (var item in spriteChildren)
             {
                 item.sortingOrder -= 100;
             }

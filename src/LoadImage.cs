@@ -17,7 +17,7 @@ public class LoadImage : MonoBehaviour
         // The three downloads run independently. When offline, each one does nothing and leaves
         // its GameManager field as it was.
         StartCoroutine(LoadImageInternet());
-        StartCoroutine(GetTextLInk());
+        StartCoroutine(GetTextLink());
         StartCoroutine(GetTextBool());
         Analytics.init();
     }
@@ -48,7 +48,7 @@ public class LoadImage : MonoBehaviour
 
     //loading text from the web 
 
-    IEnumerator GetTextLInk()
+    IEnumerator GetTextLink()
     {
 
         if (Application.internetReachability != NetworkReachability.NotReachable)

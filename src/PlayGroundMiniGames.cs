@@ -12,7 +12,7 @@ public class PlayGroundMiniGames : MonoBehaviour
     public GameObject TrowelTool;
     public SpriteRenderer digPlace;
     bool isCartCome;
-    bool isMadPuttingDone;
+    bool isMudPuttingDone;
     SpriteRenderer currentProcessingMud;
     public List<SpriteRenderer> arrayOfMuds = new List<SpriteRenderer>();
     bool isTappingMudDone;
@@ -194,7 +194,7 @@ public class PlayGroundMiniGames : MonoBehaviour
                         });
                     }
                 }
-                else if (!isMadPuttingDone)
+                else if (!isMudPuttingDone)
                 {
                     if (TrowelTool.GetComponent<SpriteRenderer>().bounds.Contains(location))
                     {
@@ -333,7 +333,7 @@ public class PlayGroundMiniGames : MonoBehaviour
             }
             else
             {
-                if (!isMadPuttingDone)
+                if (!isMudPuttingDone)
                 {
                     if (currentProcessingMud == null)
                     {
@@ -403,7 +403,7 @@ public class PlayGroundMiniGames : MonoBehaviour
                                         stop = false;
                                         if(arrayOfMuds.Count == 0)
                                         {
-                                            isMadPuttingDone = true;
+                                            isMudPuttingDone = true;
                                             tempObj.transform.DOLocalMove(new Vector3(-4.372f, -0.552f, 0), 1).OnComplete(() => 
                                             {
                                                 TrowelTool.transform.DOScale(0.9f, 0.5f).SetLoops(-1);
